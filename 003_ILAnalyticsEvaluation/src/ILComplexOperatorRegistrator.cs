@@ -319,6 +319,8 @@ namespace ILAnalytics.Evaluation
 
 
           RegisterOperator(typeof(ILComplexArrayDot), target);
+          RegisterOperator(typeof(ILComplexRealArrayDot), target);
+          RegisterOperator(typeof(ILRealComplexArrayDot), target);
         }
     }
 }

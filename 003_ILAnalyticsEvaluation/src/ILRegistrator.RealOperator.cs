@@ -14,12 +14,12 @@ namespace ILAnalytics.Evaluation
         public override void Register(OperationSet target)
         {
             RegisterUnary<double, double>(
-                OperatorType.UnaryMinus,
+                OperatorType.Negation,
                 x => -x,
                 ILOperations.ILCreateReal, target);
 
             RegisterUnary<double, double>(
-                OperatorType.PowerHalf,
+                OperatorType.SquareRoot,
                 x => ILMath.sqrt( x ),
                 ILOperations.ILCreateReal, target);
 
@@ -33,7 +33,7 @@ namespace ILAnalytics.Evaluation
                 ILOperations.ILCreateReal, target);
 
             RegisterUnary<double, double>(
-                OperatorType.Production,
+                OperatorType.Product,
                 x => ILMath.prod( x ),
                 ILOperations.ILCreateReal, target);
 
@@ -54,41 +54,41 @@ namespace ILAnalytics.Evaluation
             // Binary arithmetic Operators
                         
             RegisterBinary<double, double, double>(
-                OperatorType.Sum,
+                OperatorType.Addition,
                 (x, y) => (x + y),
                 ILOperations.ILCreateReal, target);
             // Sum, difference and multiply get scalar-first and scalar-second variants so mixed
             // scalar/array expressions resolve.
             RegisterBinary1Scalar<double, double, double>(
-                OperatorType.Sum,
+                OperatorType.Addition,
                 (x, y) => (x + y),
                 ILOperations.ILCreateReal, target);
             RegisterBinary2Scalar<double, double, double>(
-                OperatorType.Sum,
+                OperatorType.Addition,
                 (x, y) => (x + y),
                 ILOperations.ILCreateReal, target);
                         
             RegisterBinary<double, double, double>(
-                OperatorType.Difference,
+                OperatorType.Subtraction,
                 (x, y) => (x - y),
                 ILOperations.ILCreateReal, target);
             RegisterBinary1Scalar<double, double, double>(
-                OperatorType.Difference,
+                OperatorType.Subtraction,
                 (x, y) => (x - y),
                 ILOperations.ILCreateReal, target);
             RegisterBinary2Scalar<double, double, double>(
-                OperatorType.Difference,
+                OperatorType.Subtraction,
                 (x, y) => (x - y),
                 ILOperations.ILCreateReal, target);
             
             // Array-array multiplication uses the shape-dependent class instead of a plain lambda.
             RegisterOperator( typeof ( ILRealArrayMultiply ), target );
             RegisterBinary1Scalar<double, double, double>(
-                OperatorType.Multiply,
+                OperatorType.Multiplication,
                 (x, y) => (x * y),
                 ILOperations.ILCreateReal, target);
             RegisterBinary2Scalar<double, double, double>(
-                OperatorType.Multiply,
+                OperatorType.Multiplication,
                 (x, y) => (x * y),
                 ILOperations.ILCreateReal, target);
 
@@ -97,7 +97,7 @@ namespace ILAnalytics.Evaluation
             // ILRealRealArrayDivide, which inverts square matrices.
             RegisterOperator( typeof ( ILRealRealArrayDivide ), target );
             RegisterBinary2Scalar<double, double, double>(
-                OperatorType.Divide,
+                OperatorType.Division,
                 (x, y) => (x / y),
                 ILOperations.ILCreateReal, target);
 

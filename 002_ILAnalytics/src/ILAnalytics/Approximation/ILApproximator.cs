@@ -462,7 +462,7 @@ namespace ILAnalytics.Approximation
                 BaseExpression coefExp = BaseExpression.Build(coefItem);
                 items.Add(ProductExpression.MakeProduct(coefExp, bExp));
             }
-            BaseExpression model = BinaryOperationsExpression.MakeBinary(items, Utilities.GetOperatorSign(OperatorType.Plus));
+            BaseExpression model = BinaryOperationsExpression.MakeBinary(items, Utilities.GetOperatorSign(OperatorType.Addition));
             expression = model.Reconstruct();
         }
 

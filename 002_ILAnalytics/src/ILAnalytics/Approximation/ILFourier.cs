@@ -29,9 +29,9 @@ namespace ILAnalytics.Approximation
                     string name = "sin";
                     int n = i;
                     if (evenness == ILEvenness.Even) name = "cos";
-                    else if (evenness == ILEvenness.EvenOdd)
+                    else if (evenness == ILEvenness.General)
                     {
-                        // EvenOdd interleaves the terms: i = 1, 2, 3, 4 gives sin(1w x), cos(1w
+                        // General interleaves the terms: i = 1, 2, 3, 4 gives sin(1w x), cos(1w
                         // x), sin(2w x), cos(2w x), where w = 2*Pi/L.
                         n = (i + 1) / 2;
                         if (i % 2 == 0) name = "cos";
@@ -95,13 +95,13 @@ namespace ILAnalytics.Approximation
                 int nx = i;
                 int ny = i;
                 if (evenness1 == ILEvenness.Even) namex = "cos";
-                else if (evenness1 == ILEvenness.EvenOdd)
+                else if (evenness1 == ILEvenness.General)
                 {
                     nx = (i + 1) / 2;
                     if (i % 2 == 0) namex = "cos";
                 }
                 if (evenness2 == ILEvenness.Even) namey = "cos";
-                else if (evenness2 == ILEvenness.EvenOdd)
+                else if (evenness2 == ILEvenness.General)
                 {
                     ny = (i + 1) / 2;
                     if (i % 2 == 0) namey = "cos";
