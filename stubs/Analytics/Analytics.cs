@@ -214,16 +214,12 @@ namespace Analytics
             ops.Add(bin(OperatorType.Multiplication, (a, b) => a * b));
             ops.Add(bin(OperatorType.Division, (a, b) => a / b));
             ops.Add(bin(OperatorType.Power, Math.Pow));
-            ops.Add(bin(OperatorType.Dot, (a, b) => a * b));
             ops.Add(new GenericRuntimeBinaryOperator<double, double, bool>(OperatorType.Approximately,
                 (a, b) => Math.Abs(a - b) <= Constants.RealEqualityPrecision));
             ops.Add(un(OperatorType.Negation, a => -a));
             ops.Add(un(OperatorType.SquareRoot, Math.Sqrt));
             ops.Add(un(OperatorType.Absolute, Math.Abs));
             ops.Add(un(OperatorType.Factorial, Factorial));
-            foreach (var t in new[] { OperatorType.Conjugate, OperatorType.Transpose, OperatorType.Summation,
-                OperatorType.Product, OperatorType.Delta })
-                ops.Add(un(t, a => a));
 
             var fs = operations.Functions;
             Action<string, Func<double, double>> fn = (n, f) => fs.Add(new RealFunction(n, f));
@@ -375,7 +371,7 @@ namespace Analytics
             return "(" + string.Join(", ", args.Select(a => a.Type.Name)) + ")";
         }
 
-        /// <summary>The operands' own C# operator (op_Addition …), with implicit conversions if needed.</summary>
+        /// <summary>The operands' own C# operator (op_Addition …).</summary>
         private static Node Reflected(OperatorType kind, Node[] args)
         {
             string name;
@@ -388,36 +384,18 @@ namespace Analytics
                 case OperatorType.Negation: name = "op_UnaryNegation"; break;
                 default: return null;
             }
-            for (int pass = 0; pass < 2; pass++)
-                foreach (var t in args.Select(a => a.Type).Distinct())
-                    foreach (var m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
-                    {
-                        var ps = m.GetParameters();
-                        if (m.Name != name || ps.Length != args.Length) continue;
-                        var conv = new MethodInfo[args.Length];
-                        bool ok = true;
-                        for (int i = 0; i < args.Length && ok; i++)
-                            if (!ps[i].ParameterType.IsAssignableFrom(args[i].Type))
-                                ok = pass == 1 && (conv[i] = Implicit(args[i].Type, ps[i].ParameterType)) != null;
-                        if (!ok) continue;
-                        var method = m;
-                        return new Node(m.ReturnType, () =>
-                        {
-                            var vs = Values(args);
-                            for (int i = 0; i < vs.Length; i++)
-                                if (conv[i] != null) vs[i] = Invoke(conv[i], new[] { vs[i] });
-                            return Invoke(method, vs);
-                        });
-                    }
-            return null;
-        }
-
-        private static MethodInfo Implicit(Type from, Type to)
-        {
-            foreach (var t in new[] { from, to })
+            foreach (var t in args.Select(a => a.Type).Distinct())
                 foreach (var m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
-                    if (m.Name == "op_Implicit" && m.ReturnType == to && m.GetParameters()[0].ParameterType.IsAssignableFrom(from))
-                        return m;
+                {
+                    var ps = m.GetParameters();
+                    if (m.Name != name || ps.Length != args.Length) continue;
+                    bool ok = true;
+                    for (int i = 0; i < args.Length && ok; i++)
+                        ok = ps[i].ParameterType.IsAssignableFrom(args[i].Type);
+                    if (!ok) continue;
+                    var method = m;
+                    return new Node(m.ReturnType, () => Invoke(method, Values(args)));
+                }
             return null;
         }
 
