@@ -41,10 +41,23 @@ namespace ILNumerics
             return a.RowCount == a.ColumnCount ? a.LU().Solve(b) : a.Svd().Solve(b);
         }
 
+        /// <summary>LU of an m x n matrix: padded square with zeros, factored, the m x n corner kept.</summary>
         private static Matrix<T> Lu<T>(Matrix<T> a) where T : struct, IEquatable<T>, IFormattable
         {
-            var f = a.LU();
-            return f.L.StrictlyLowerTriangle() + f.U;
+            int m = a.RowCount, n = a.ColumnCount, k = Math.Max(m, n);
+            var s = Matrix<T>.Build.Dense(k, k);
+            s.SetSubMatrix(0, 0, a);
+            var f = s.LU();
+            return (f.L.StrictlyLowerTriangle() + f.U).SubMatrix(0, m, 0, n);
+        }
+
+        /// <summary>Induced 1-, 2- or infinity-norm of a matrix; another p throws.</summary>
+        private static double MatrixNorm<T>(Matrix<T> a, double p) where T : struct, IEquatable<T>, IFormattable
+        {
+            if (p == 1) return a.L1Norm();
+            if (p == 2) return a.L2Norm();
+            if (double.IsPositiveInfinity(p)) return a.InfinityNorm();
+            throw new ILArgumentException("norm: a matrix takes p = 1, 2 or infinity, not " + p + ".");
         }
 
         /// <summary>Cholesky from the upper triangle of a (as LAPACK's 'U'): upper R with R'R = a.</summary>
@@ -145,15 +158,15 @@ namespace ILNumerics
             return Rank(Mc(A).Svd(false).S.Select(c => c.Real).ToArray(), A.S[0], A.S[1], tol);
         }
 
-        /// <summary>p-norm of a vector; 2-norm (largest singular value) of a matrix.</summary>
+        /// <summary>p-norm of a vector; induced 1-, 2- (largest singular value) or infinity-norm of a matrix.</summary>
         public static ILRetArray<double> norm(ILInArray<double> x, double p = 2)
         {
-            return x.IsRowVector || x.IsColumnVector ? VectorNorm(x.D.Select(Math.Abs).ToArray(), p) : Md(x).L2Norm();
+            return x.IsRowVector || x.IsColumnVector ? VectorNorm(x.D.Select(Math.Abs).ToArray(), p) : MatrixNorm(Md(x), p);
         }
 
         public static ILRetArray<double> norm(ILInArray<complex> x, double p = 2)
         {
-            return x.IsRowVector || x.IsColumnVector ? VectorNorm(x.D.Select(c => c.Abs()).ToArray(), p) : Mc(x).L2Norm();
+            return x.IsRowVector || x.IsColumnVector ? VectorNorm(x.D.Select(c => c.Abs()).ToArray(), p) : MatrixNorm(Mc(x), p);
         }
     }
 }
