@@ -73,10 +73,9 @@ namespace ILAnalytics
 					// plus sign first
 					int ndx = value.LastIndexOf(PlusSymbol);
 					
-					// The last plus sign is preferred; the minus search only runs if there is no
-					// plus.
-					if (ndx < 0) {
-						// plus sign not found, imaginary part must be negative
+					// The later of the last plus and the last minus sign is taken.
+					if (value.LastIndexOf(MinusSymbol) > ndx) {
+						// a later minus sign, imaginary part must be negative
 						ndx = value.LastIndexOf(MinusSymbol);
 					}
 					
@@ -95,9 +94,9 @@ namespace ILAnalytics
 							var oriNdx = ndx;
 							
 							// If the sign belongs to an exponent, the search moves to the sign
-							// before it, for example "1e+5-i" splits before the minus.
+							// before it, for example "2-1e+5i" splits before the minus.
 							ndx = value.LastIndexOf(PlusSymbol, oriNdx - 1, oriNdx);
-							if (ndx < 0) {
+							if (value.LastIndexOf(MinusSymbol, oriNdx - 1, oriNdx) > ndx) {
 								ndx = value.LastIndexOf(MinusSymbol, oriNdx - 1, oriNdx);
 							}
 						}

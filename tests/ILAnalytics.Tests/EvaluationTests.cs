@@ -135,6 +135,8 @@ namespace ILAnalytics.Tests
             Near(new[] { new NC(0, 3) }, C(Eval(t, "3i")));
             Near(new[] { NC.ImaginaryOne }, C(Eval(t, "i")));
             Near(new[] { new NC(2, 3) }, C(Eval(t, "2+3i")));
+            Assert.True(ILUtilities.IsComplex("1e+5-2i", System.Globalization.CultureInfo.InvariantCulture, out complex lit));
+            Near(new[] { new NC(1e5, -2) }, C(lit));
             Near(new[] { z * z }, C(Eval(t, "z^2")));
             Near(new[] { NC.Pow(2, NC.ImaginaryOne) }, C(Eval(t, "2^i")));
             Near(new[] { NC.Pow(z, z) }, C(Eval(t, "z^z")));
