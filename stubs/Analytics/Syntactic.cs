@@ -362,11 +362,6 @@ namespace Analytics.Syntactic
         {
             if (string.IsNullOrWhiteSpace(literal)) throw new ArgumentException("Empty literal.");
             Text = literal.Trim();
-            double v;
-            // A number written in the current culture is kept in the invariant one the parser reads.
-            if (!Parser.TryNumber(Text, out v) && double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out v)
-                && !double.IsNaN(v) && !double.IsInfinity(v))
-                Text = v.ToString("R", CultureInfo.InvariantCulture);
         }
 
         internal override int Precedence { get { return Text[0] == '-' || Text[0] == '+' ? PPre : PAtom; } }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using ILNumerics;
 using ILAnalytics.Approximation;
@@ -52,6 +53,14 @@ namespace ILAnalytics.Tests
             Fits(new ILExponentBasis("x", "c", 3), new[] { 1, 2, -0.5 }, one, (x, y) => Math.Exp(x), (x, y) => Math.Exp(2 * x));
             Fits(new ILNegativeExponentBasis("x", "c", 3), new[] { 1, 2, -0.5 }, one, (x, y) => Math.Exp(-x), (x, y) => Math.Exp(-2 * x));
             Fits(new ILMixedExponentBasis("x", "c", 3), new[] { 1, 2, -0.5 }, one, (x, y) => Math.Exp(x), (x, y) => Math.Exp(-x));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("sv-SE");  // a decimal comma and the minus sign U+2212
+            try
+            {
+                Fits(new ILNegativeExponentBasis("x", "c", 2), new[] { 1, 2.0 }, one, (x, y) => Math.Exp(-x));
+                Fits(new ILPolynomial("x", "c", 2, ILIndexing.Negative), new[] { 1, 2.0 }, one, (x, y) => 1 / x);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
 
             var own = new ILLinearScalarBasis(new[] { "x" }, "c", new Variable[] { new RealVariable("w", 3.0) }, new[] { "1", "x", "sin(w*x)" });
             Fits(own, new[] { 1, 2, -0.5 }, one, (x, y) => x, (x, y) => Math.Sin(3 * x));

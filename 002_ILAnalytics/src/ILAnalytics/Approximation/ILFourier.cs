@@ -188,7 +188,7 @@ namespace ILAnalytics.Approximation
                         pn = (i + 1) / 2;
                         if (i % 2 == 0) pn = -pn;
                     }
-                    Analytics.Expression p = pn.ToString();
+                    Analytics.Expression p = pn.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     basis[i] = x ^ p;
                 }
             }

@@ -18,7 +18,7 @@ namespace ILAnalytics.Approximation
             // exponentBase and powerIndexing are set.
             if (order == 0) return null;
             string[] basis = new string[order];
-            BaseExpression be = new LiteralExpression(exponentBase.ToString());
+            BaseExpression be = new LiteralExpression(exponentBase.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             Analytics.Expression x = variables[0];
             Analytics.Expression e = be.Reconstruct();
@@ -39,7 +39,7 @@ namespace ILAnalytics.Approximation
                         pn = (i + 1) / 2;
                         if (i % 2 == 0) pn = -pn;
                     }
-                    Analytics.Expression p = pn.ToString();
+                    Analytics.Expression p = pn.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     // Each term is the base raised to the power p, multiplied by x, which means
                     // exp(p*x) when the base is e.
                     basis[i] = e ^ p * x;
