@@ -44,10 +44,9 @@ namespace ILAnalytics.Optimisation
         /// <returns>String containing description.</returns>
         public virtual string Print()
         {
-            // The problem type comes first and "optimization problem." goes on its own line, so
-            // Unconstrained prints as "Unconstrained", a line break, then " optimization
+            // The problem type comes first, so Unconstrained prints as "Unconstrained optimization
             // problem.".
-            string s = GetProblemType() + System.Environment.NewLine + " optimization problem." + System.Environment.NewLine +
+            string s = GetProblemType() + " optimization problem." + System.Environment.NewLine +
                             "Objective: " + System.Environment.NewLine + objective.Print();
             return s;
         }

@@ -68,7 +68,7 @@ namespace ILAnalytics.Tests
         public void PrintProblems()
         {
             var free = new ILUnconstrainedProblem(Objective("(x-1)^2+y^2"));
-            Assert.StartsWith("Unconstrained" + Environment.NewLine + " optimization problem.", free.Print());
+            Assert.StartsWith("Unconstrained optimization problem." + Environment.NewLine + "Objective: ", free.Print());
             Assert.Contains("(x-1)^2+y^2", free.Print());
 
             var box = new ILBounds { LowerBound = V(-1, -2), UpperBound = V(7, 8) };
