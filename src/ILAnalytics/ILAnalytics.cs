@@ -103,13 +103,13 @@ namespace ILAnalytics
 					}
 					
 					string iPart = string.Empty;
-					string reaPart = string.Empty;
+					string realPart = string.Empty;
 					
 					if (ndx > 0) {
 						// there are two numbers, real and imaginary
 						
 						// breaking point
-						reaPart = value.Substring(0, ndx);
+						realPart = value.Substring(0, ndx);
 						// The imaginary part keeps its sign and drops the trailing i.
 						iPart = value.Substring(ndx, value.Length - ndx - 1);
 					}
@@ -125,28 +125,26 @@ namespace ILAnalytics
 						iPart = iPart + UnitSymbol;
 					}
 
-					double iFother = 0;
-					double rFother = 0;
+					double realValue = 0;
+					double imaginaryValue = 0;
 					
 					iPart = iPart.Trim();
 					iPart = iPart.Replace(" ", "");
-					reaPart = reaPart.Trim();
+					realPart = realPart.Trim();
 					
-					// Here rFother holds the imaginary part and iFother the real part, as the
-					// constructor call below shows.
-					b = Parser.IsReal(iPart, culture, ref rFother);
+					b = Parser.IsReal(iPart, culture, ref imaginaryValue);
 					if (b) {
 						
-						if (!string.IsNullOrEmpty(reaPart)) {
-							b = Parser.IsReal(reaPart, culture, ref iFother);
+						if (!string.IsNullOrEmpty(realPart)) {
+							b = Parser.IsReal(realPart, culture, ref realValue);
 						}
 						else {
-							iFother = 0;
+							realValue = 0;
 						}
 						
 
 						if (b) {
-							x = new ILNumerics.complex(iFother, rFother);
+							x = new ILNumerics.complex(realValue, imaginaryValue);
 						}
 						
 					}

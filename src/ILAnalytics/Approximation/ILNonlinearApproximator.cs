@@ -147,9 +147,9 @@ namespace ILAnalytics.Approximation
             {
                 // Column i of vData holds every sample of variable i, so vData must have at least
                 // basis.Dimension columns and one row per data point.
-                ILArray<double> row = vData[ILMath.full, (double)i];
+                ILArray<double> column = vData[ILMath.full, (double)i];
                 string name = basis.Variables[i];
-                ILRealArrayVariable rav = new ILRealArrayVariable(name, row);
+                ILRealArrayVariable rav = new ILRealArrayVariable(name, column);
                 vars.Add(rav);
             }
             // add target variables
@@ -170,17 +170,17 @@ namespace ILAnalytics.Approximation
                 for (int j = 0; j < arrayLen; j++)
                 {
                     string name = basis.Variables[j];
-                    // construct the expression to be put instead of each gaphold verlible
+                    // construct the expression to be put instead of each placeholder variable
                     string repl = Builder.BuildArrayItem(name, si);
                     BaseExpression replBase = BaseExpression.Build(repl);
                     // build a base expression out of the original experssion
                     BaseExpression targBase = BaseExpression.Build(inExp);
                     // replace all occurences of the variable in the expression
                     List<BaseExpression> lbe = new List<BaseExpression>() { targBase };
-                    int ret = StructuredExpression.ReplaceInList(lbe, name, replBase);
+                    int replacedCount = StructuredExpression.ReplaceInList(lbe, name, replBase);
                     // If the variable does not occur in the expression, inExp stays unchanged and
                     // the next variable is tried.
-                    if (ret > 0)
+                    if (replacedCount > 0)
                     {   // reconstruct the manipulated expression
                         inExp = lbe[0].Reconstruct();
                     }

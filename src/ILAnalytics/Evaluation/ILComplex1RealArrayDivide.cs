@@ -20,9 +20,9 @@ namespace ILAnalytics.Evaluation
             else
             {
                 // Use matrix multiplication
-                ILArray<double> operand3 = ILBase.InverseMatrix(operand2.Data);
+                ILArray<double> inverse = ILBase.InverseMatrix(operand2.Data);
                 // Scaling the widened inverse gives operand1 * inv(B).
-                result = operand1 * ILMath.tocomplex(operand3);
+                result = operand1 * ILMath.tocomplex(inverse);
             }
             return (ILComplexArray)result;
         }

@@ -21,9 +21,9 @@ namespace ILAnalytics.Evaluation
             else 
             {
                 // Use matrix multiplication
-                ILArray<complex> operand3 = ILBase.InverseMatrix(operand2.Data);
+                ILArray<complex> inverse = ILBase.InverseMatrix(operand2.Data);
                 // A / B is computed as A times inverse(B).
-                result = ILMath.multiply(operand1.Data, operand3);
+                result = ILMath.multiply(operand1.Data, inverse);
             }
             return (ILComplexArray)result;
         }        

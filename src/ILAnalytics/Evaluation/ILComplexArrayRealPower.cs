@@ -23,14 +23,14 @@ namespace ILAnalytics.Evaluation
                 Analytics.Utilities.CheckIntegerArgument(operand2, Analytics.Symbols.PowerOperator.ToString());
                 // The exponent has already passed the integer check, so the cast drops no
                 // fraction.
-                int operand3 = (int)operand2;
+                int power = (int)operand2;
                 // Starting from the identity makes an exponent of 0 return I.
                 result = ILMath.tocomplex(ILMath.eye(operand1.Data.S[0], operand1.Data.S[1]));
                 // A negative exponent is applied as inverse(A^|n|), e.g. A^-2 = inv(A*A).
-                bool isInverse = operand3 < 0;
-                operand3 = Math.Abs(operand3);
+                bool isInverse = power < 0;
+                power = Math.Abs(power);
                 // This takes |n| products, one per unit of the exponent.
-                for (int i = 1; i <= operand3; i++)
+                for (int i = 1; i <= power; i++)
                 {
                     result = ILMath.multiply(result, operand1.Data);
                 }

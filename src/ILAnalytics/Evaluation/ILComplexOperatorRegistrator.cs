@@ -131,10 +131,10 @@ namespace ILAnalytics.Evaluation
             delegate (ILInArray<complex> x, complex y) { return x * y; };
 
 
-        private static ILBinary1Scalar<double, complex, complex> ILRealComplexScalarRealMul =
+        private static ILBinary1Scalar<double, complex, complex> ILRealComplexScalarMul =
             delegate (double x, ILInArray<complex> y) { return ILMath.tocomplex(x) * y; };
 
-        private static ILBinary2Scalar<double, complex, complex> ILRealComplexRealMulScalar =
+        private static ILBinary2Scalar<double, complex, complex> ILRealComplexMulScalar =
             delegate (ILInArray<double> x, complex y) { return ILMath.tocomplex(x) * y; };
 
 
@@ -148,15 +148,15 @@ namespace ILAnalytics.Evaluation
         /// Division has only delegates with a scalar divisor; a scalar dividend or an array divisor
         /// is left to the divide operator types.
         /// </summary>
-        private static ILBinary2Scalar<complex, complex, complex> ILComplex1Complex2Divide =
+        private static ILBinary2Scalar<complex, complex, complex> ILComplexDivScalar =
             delegate (ILInArray<complex> x, complex y) { return x / y; };
 
 
-        private static ILBinary2Scalar<double, complex, complex> ILReal1ComplexDivide =
+        private static ILBinary2Scalar<double, complex, complex> ILRealComplexDivScalar =
             delegate (ILInArray<double> x, complex y) { return ILMath.tocomplex(x) / y; };
 
 
-        private static ILBinary2Scalar<complex, double, complex> ILComplexReal2Divide =
+        private static ILBinary2Scalar<complex, double, complex> ILComplexRealDivScalar =
             delegate (ILInArray<complex> x, double y) { return x / ILMath.tocomplex(y); };
 
         #endregion
@@ -281,9 +281,9 @@ namespace ILAnalytics.Evaluation
 
             RegisterOperator(typeof(ILRealComplexArrayMultiply), target);
             RegisterBinary1Scalar<double, complex, complex>(
-                OperatorType.Multiplication, ILRealComplexScalarRealMul, ILOperations.ILCreateComplex, target);
+                OperatorType.Multiplication, ILRealComplexScalarMul, ILOperations.ILCreateComplex, target);
             RegisterBinary2Scalar<double, complex, complex>(
-                OperatorType.Multiplication, ILRealComplexRealMulScalar, ILOperations.ILCreateComplex, target);
+                OperatorType.Multiplication, ILRealComplexMulScalar, ILOperations.ILCreateComplex, target);
 
            RegisterOperator(typeof(ILComplexRealArrayMultiply), target);
             RegisterBinary1Scalar<complex, double, complex>(
@@ -298,16 +298,16 @@ namespace ILAnalytics.Evaluation
 
             RegisterOperator(typeof(ILComplexComplexArrayDivide), target);
             RegisterBinary2Scalar<complex, complex, complex>(
-                OperatorType.Division, ILComplex1Complex2Divide, ILOperations.ILCreateComplex, target);
+                OperatorType.Division, ILComplexDivScalar, ILOperations.ILCreateComplex, target);
 
             RegisterOperator(typeof(ILRealComplexArrayDivide), target);
             RegisterOperator(typeof(ILReal1ComplexArrayDivide), target);
             RegisterBinary2Scalar<double, complex, complex>(
-                OperatorType.Division, ILReal1ComplexDivide, ILOperations.ILCreateComplex, target);
+                OperatorType.Division, ILRealComplexDivScalar, ILOperations.ILCreateComplex, target);
 
             RegisterOperator(typeof(ILComplexRealArrayDivide), target);
             RegisterBinary2Scalar<complex, double, complex>(
-                OperatorType.Division, ILComplexReal2Divide, ILOperations.ILCreateComplex, target);
+                OperatorType.Division, ILComplexRealDivScalar, ILOperations.ILCreateComplex, target);
             RegisterOperator(typeof(ILComplex1RealArrayDivide), target);
 
             #endregion

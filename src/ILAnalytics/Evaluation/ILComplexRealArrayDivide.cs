@@ -20,9 +20,9 @@ namespace ILAnalytics.Evaluation
             else
             {
                 // Use matrix multiplication
-                ILArray<double> operand3 = ILBase.InverseMatrix(operand2.Data);
+                ILArray<double> inverse = ILBase.InverseMatrix(operand2.Data);
                 // The inverse stays real until this product, where it is widened to complex.
-                result = ILMath.multiply(operand1.Data, ILMath.tocomplex(operand3));
+                result = ILMath.multiply(operand1.Data, ILMath.tocomplex(inverse));
             }
             return (ILComplexArray)result;
         }

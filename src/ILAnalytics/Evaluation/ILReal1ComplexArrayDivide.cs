@@ -20,9 +20,9 @@ namespace ILAnalytics.Evaluation
             else 
             {
                 // Use matrix multiplication
-                ILArray<complex> operand3 = ILBase.InverseMatrix(operand2.Data);
+                ILArray<complex> inverse = ILBase.InverseMatrix(operand2.Data);
                 // Scalar times matrix scales every entry of the inverse.
-                result = ILMath.tocomplex(operand1) * operand3;
+                result = ILMath.tocomplex(operand1) * inverse;
             }
             return (ILComplexArray)result;
         }

@@ -21,9 +21,9 @@ namespace ILAnalytics.Evaluation
             else
             {
                 // Use matrix multiplication
-                ILArray<complex> operand3 = ILBase.InverseMatrix(operand2.Data);
+                ILArray<complex> inverse = ILBase.InverseMatrix(operand2.Data);
                 // The real dividend is widened to complex before the matrix product.
-                result = ILMath.multiply(ILMath.tocomplex(operand1.Data), operand3);
+                result = ILMath.multiply(ILMath.tocomplex(operand1.Data), inverse);
             }
             return (ILComplexArray)result;
         }

@@ -22,11 +22,11 @@ namespace ILAnalytics.Solution {
     /// </summary>
     protected override void AssignVariableValues(ILInArray<double> vValues) {
       int vCount = this.VariableCount;
-      int eCount = vValues.Length;
+      int valueCount = vValues.Length;
 
       // Exactly one value per variable is required; a length mismatch throws before any variable
       // changes.
-      if (vCount != eCount) {
+      if (vCount != valueCount) {
         throw new ArgumentException("Value count must be equal to variable count for Scalar Equation System");
       }
       else {
