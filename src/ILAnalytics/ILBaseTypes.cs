@@ -29,7 +29,7 @@ namespace ILAnalytics {
             return log(Argument) / log(Base);
         }
         public static ILRetArray<double> Log(double Base, ILInArray<double> Argument) {
-            return log(Argument) / log((double)Base);
+            return log(Argument) / log(Base);
         }
         public static ILRetArray<complex> Log(ILInArray<complex> Base, ILInArray<complex> Argument) {
             return log(Argument) / log(Base);
@@ -43,7 +43,7 @@ namespace ILAnalytics {
             return log(Argument) / tocomplex(log(Base));
         }
         public static ILRetArray<complex> Log(double Base, ILInArray<complex> Argument) {
-            return log(Argument) / tocomplex(log((double)Base));
+            return log(Argument) / tocomplex(log(Base));
         }
         public static ILRetArray<complex> Log(ILInArray<complex> Base, ILInArray<double> Argument) {
             // The real logarithm of the argument is widened to complex, which gives a complex

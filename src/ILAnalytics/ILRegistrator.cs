@@ -44,8 +44,7 @@ namespace ILAnalytics
 		{
 			var opFunc = new GenericUnaryOperation<ILTemplateArray<ET>, ILTemplateArray<RT>>(
 				(x) => { 
-					var ret = create(operation(x.Data));
-					return ret;
+					return create(operation(x.Data));
 				}
 			);
 			
@@ -57,8 +56,7 @@ namespace ILAnalytics
 		{
 			var opFunc = new GenericBinaryOperation<ILTemplateArray<ET1>, ILTemplateArray<ET2>, ILTemplateArray<RT>>(
 				(x, y) => { 
-					var ret = create(operation(x.Data, y.Data));
-					return ret;
+					return create(operation(x.Data, y.Data));
 				}
 			);
 			
@@ -73,8 +71,7 @@ namespace ILAnalytics
 		{
 			var opFunc = new GenericBinaryOperation<ET1, ILTemplateArray<ET2>, ILTemplateArray<RT>>(
 				(x, y) => { 
-					var ret = create(operation(x, y.Data));
-					return ret;
+					return create(operation(x, y.Data));
 				}
 			);
 			
@@ -89,8 +86,7 @@ namespace ILAnalytics
 		{
 			var opFunc = new GenericBinaryOperation<ILTemplateArray<ET1>, ET2, ILTemplateArray<RT>>(
 				(x, y) => { 
-					var ret = create(operation(x.Data, y));
-					return ret;
+					return create(operation(x.Data, y));
 				}
 			);
 			

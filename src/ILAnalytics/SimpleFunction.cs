@@ -27,9 +27,7 @@ namespace ILAnalytics
 			
 			// The routine runs on the raw arrays; the create delegate only wraps the result for
 			// the formula engine.
-			var ret = f(g(x.Data));
-			
-			return ret;
+			return f(g(x.Data));
 		}
 		
 	}// class
@@ -48,9 +46,7 @@ namespace ILAnalytics
 			var f = GetILCreate();
 			var g = GetILFunc();
 			
-			var ret = f(g(x1.Data, x2.Data));
-			
-			return ret;
+			return f(g(x1.Data, x2.Data));
 		}
 		
 	}// class
@@ -69,9 +65,7 @@ namespace ILAnalytics
 			var f = GetILCreate();
 			var g = GetILFunc();
 			
-			var ret = f(g(p.Data, x.Data));
-			
-			return ret;
+			return f(g(p.Data, x.Data));
 		}
 		
 	}// class
@@ -90,9 +84,7 @@ namespace ILAnalytics
 			var f = GetILCreate();
 			var g = GetILFunc();
 			
-			var ret = f(g(p, x.Data));
-			
-			return ret;
+			return f(g(p, x.Data));
 		}
 		
 	}// class

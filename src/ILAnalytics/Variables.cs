@@ -135,28 +135,26 @@ namespace ILAnalytics
 				// Row slice, for example indexes {2, -1} gives row 2 with all columns.
 				if (indexes.Length == 1 || indexes[1] < 0) {
 					// data[index, *]
-					a = (data.Data as ILArray<T>)[new ILNumerics.ILBaseArray[]{(double)(indexes[0]), ILMath.full}];
+					a = data.Data[new ILNumerics.ILBaseArray[]{(double)(indexes[0]), ILMath.full}];
 				}
 
 				// Checked after the row case, so {-1, -1} ends up as a column slice.
 				if (indexes[0] < 0) {
 					// data[*, index]
-					a = (data.Data as ILArray<T>)[new ILNumerics.ILBaseArray[]{ILMath.full, (double)(indexes[1])}];
+					a = data.Data[new ILNumerics.ILBaseArray[]{ILMath.full, (double)(indexes[1])}];
 				}
 
 				
 				if (a != null) {
 					// return a wrapping slice
-					var ret = CreateSlicedData(a);
-					return ret;
+					return CreateSlicedData(a);
 				}
 				
 				
 			}
 			
 			// Non-matrix arrays and indexes without a negative entry read one element.
-			var f = data.Data.GetValue(indexes);
-			return f;
+			return data.Data.GetValue(indexes);
 		}
 		
 		public override object Default()

@@ -369,9 +369,9 @@ namespace ILAnalytics.Approximation
             get
             {
                 AssignVariableValues(vValues);
-                // The double cast through object only works when the formula yields a double,
+                // The double cast only works when the formula yields a double,
                 // which is the result type that CheckFunctionReturn requires.
-                double val = (double)(object)(fformula[index].Calculate());
+                double val = (double)fformula[index].Calculate();
                 return (val);        
             }
         }
@@ -419,7 +419,7 @@ namespace ILAnalytics.Approximation
             ILArray<double> pValues = ILMath.zeros(bN);
             for (int i = 0; i < bN; i++)
             {
-                pValues[i] = (double)(object)(fformula[i].Calculate());
+                pValues[i] = (double)fformula[i].Calculate();
             }
 
             double result = ILBase.Dot(cValues, pValues);
@@ -488,7 +488,7 @@ namespace ILAnalytics.Approximation
 
             // Here a single formula returns the whole vector of basis values, which the dot
             // product then combines with the coefficients.
-            ILRealArray value = (ILRealArray)(object)(fformula[0].Calculate());
+            ILRealArray value = (ILRealArray)fformula[0].Calculate();
             ILArray<double> pValues = value.Data;
             double result = ILBase.Dot(cValues, pValues);
 
@@ -549,7 +549,7 @@ namespace ILAnalytics.Approximation
         {
             AssignVariableValues(vValues);
             AssignCoefficientValues(cValues);
-            double value = (double)(object)(fformula[0].Calculate());
+            double value = (double)fformula[0].Calculate();
             return (value);
         }
 

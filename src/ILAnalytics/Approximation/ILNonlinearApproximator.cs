@@ -76,7 +76,7 @@ namespace ILAnalytics.Approximation
                 coefficients = c0;
             }
             // 5. solve!
-            ILArray<double> result = (ILArray<double>)solver.Solve(
+            ILArray<double> result = solver.Solve(
                 system, coefficients);
 
             return result;

@@ -19,15 +19,14 @@ namespace ILAnalytics.Approximation
             {
                 return string.Empty;
             }
-            Expression var = (Expression)variables[0];
-            Expression c1 = (Expression)coefficients[0];
-            Expression exp = ((Expression)coefficients[1]) * var;
+            Expression var = variables[0];
+            Expression c1 = coefficients[0];
+            Expression exp = coefficients[1] * var;
             // Builds c1 * e^(c2*x); the Euler symbol is raised to the product, so c2 scales the
             // variable inside the exponent.
-            Expression f = c1 * ((Expression)Symbols.EulerString ^ exp);
+            Expression f = c1 * (Symbols.EulerString ^ exp);
 
-            string ret = (string)f; /// an implicit cast operator on the 'f' Expression''
-            return ret;
+            return f;
         }
 
         public ILNonlinearExponent(string v, string c1, string c2)
@@ -45,15 +44,14 @@ namespace ILAnalytics.Approximation
             {
                 return string.Empty;
             }
-            Expression var = (Expression)variables[0];
-            Expression c1 = (Expression)coefficients[0];
-            Expression exp = (Expression)coefficients[1];
+            Expression var = variables[0];
+            Expression c1 = coefficients[0];
+            Expression exp = coefficients[1];
             // Builds c1 * x^c2; the variable is raised to the second coefficient, so the model is
             // not linear in c2.
             Expression f = c1 * (var ^ exp);
 
-            string ret = (string)f; /// an implicit cast operator on the 'f' Expression''
-            return ret;
+            return f;
         }
 
         public ILNonlinearPower(string v, string c1, string c2)
@@ -73,20 +71,19 @@ namespace ILAnalytics.Approximation
             {
                 return string.Empty;
             }
-            Expression var1 = (Expression)variables[0];
-            Expression c1 = (Expression)coefficients[0];
-            Expression exp1 = ((Expression)coefficients[1]) * var1;
-            Expression var2 = (Expression)variables[1];
-            Expression c2 = (Expression)coefficients[2];
-            Expression exp2 = ((Expression)coefficients[3]) * var2;
+            Expression var1 = variables[0];
+            Expression c1 = coefficients[0];
+            Expression exp1 = coefficients[1] * var1;
+            Expression var2 = variables[1];
+            Expression c2 = coefficients[2];
+            Expression exp2 = coefficients[3] * var2;
             
-            Expression f1 = c1 * ((Expression)Symbols.EulerString ^ exp1);
-            Expression f2 = c2 * ((Expression)Symbols.EulerString ^ exp2);
+            Expression f1 = c1 * (Symbols.EulerString ^ exp1);
+            Expression f2 = c2 * (Symbols.EulerString ^ exp2);
 
             // The sum of two independent exponential terms, one per input dimension, with four
             // coefficients in total.
-            string ret = (string)(f1 + f2); /// an implicit cast operator on the 'f' Expression''
-            return ret;
+            return f1 + f2;
         }
 
         public ILNonlinear2DExponent(string v1, string v2, string c1, string c2, string c3, string c4)
@@ -107,19 +104,18 @@ namespace ILAnalytics.Approximation
             }
             // this code explicitly uses objects instead of strings: there is no performance difference
             // using the more readable strings. The objects version is shown for demonstrational purposes
-            Expression var = (Expression)variables[0];
-            Expression arg = ((Expression)coefficients[0]) * var;
-            Expression exp = ((Expression)coefficients[1]) * var;
+            Expression var = variables[0];
+            Expression arg = coefficients[0] * var;
+            Expression exp = coefficients[1] * var;
             // sin is built as a function call string, so its argument c1*x is converted to a
             // string first.
-            Expression t = (Expression)Builder.BuildFunction("sin", null,new List<string>( new string[] { (string)arg }));
+            Expression t = Builder.BuildFunction("sin", null,new List<string>( new string[] { arg }));
             // Forms sin(c1*x) * e^(c2*x); there is no separate amplitude coefficient, so the
             // amplitude is fixed at one.
-            Expression f = t  * ((Expression)Symbols.EulerString ^ exp);
+            Expression f = t  * (Symbols.EulerString ^ exp);
 
 
-            string ret = (string)(f); /// an implicit cast operator on the 'f' Expression''
-            return ret;
+            return f;
         }
 
         public ILSinExp(string v, string c1, string c2)

@@ -8,8 +8,7 @@ namespace ILAnalytics.Evaluation
         protected override complex TypedOperation(ILTemplateArray<complex> operand1, ILTemplateArray<complex> operand2)
         {
             // Returns the complex scalar produced by ILBase.Dot.
-            complex result = ILBase.Dot(operand1.Data, operand2.Data);
-            return result;
+            return ILBase.Dot(operand1.Data, operand2.Data);
         }
     }
 }

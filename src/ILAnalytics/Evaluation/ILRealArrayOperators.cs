@@ -133,8 +133,7 @@ namespace ILAnalytics.Evaluation
         protected override double TypedOperation( ILTemplateArray<double> operand1,
                                                   ILTemplateArray<double> operand2 )
         {
-            double result = ILBase.Dot( operand1.Data, operand2.Data );
-            return result;
+            return ILBase.Dot( operand1.Data, operand2.Data );
         }
     }
 

@@ -282,9 +282,7 @@ namespace ILAnalytics.Solution {
         str += Environment.NewLine + "Parameters: ";
         for (int i = 0; i < parCount; ++i) {
           Variable v = translator.Variables[parameters[i]];
-          // The cast to Object makes the call go through the virtual object ToString.
-          string vstr = ((Object)v).ToString();
-          str += Environment.NewLine + vstr;
+          str += Environment.NewLine + v.ToString();
         }
       }
 

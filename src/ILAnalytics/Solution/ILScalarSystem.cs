@@ -123,8 +123,7 @@ namespace ILAnalytics.Solution {
       double[] fv = new double[eCount];
       for (int i = 0; i < eCount; ++i) {
         // The cast relies on CheckEquationsReturn, which rejects equations not returning Real.
-        double v = (double)res[i];
-        fv[i] = v;
+        fv[i] = (double)res[i];
       }
       ILArray<double> fvals = fv;
       return fvals;
@@ -156,8 +155,7 @@ namespace ILAnalytics.Solution {
       double[,] jVal = new double[eCount, vCount];
       for (int i = 0; i < eCount; ++i) {
         for (int j = 0; j < vCount; ++j) {
-          double v = (double)res[i, j];
-          jVal[i, j] = v;
+          jVal[i, j] = (double)res[i, j];
         }
       }
       ILArray<double> vals = jVal;
@@ -178,8 +176,7 @@ namespace ILAnalytics.Solution {
       double[,] hVal = new double[vCount, vCount];
       for (int i = 0; i < vCount; ++i) {
         for (int j = 0; j < vCount; ++j) {
-          double v = (double)res[i, j];
-          hVal[i, j] = v;
+          hVal[i, j] = (double)res[i, j];
         }
       }
       ILArray<double> hMtx = hVal;
