@@ -51,7 +51,7 @@ namespace ILAnalytics.Approximation
         public override ILArray<double> Approximate(ILNonlinearBasis basis,
             ILArray<double> vData, ILArray<double> fData)
         {
-            // 1. construct the equation system
+            // construct the equation system
             ILEquationSystem system;
             // A false return from the construction step is turned into an exception, so
             // Approximate never hands a partial system to the solver.
@@ -59,9 +59,9 @@ namespace ILAnalytics.Approximation
             {
                 throw new ArgumentException("Could not construct Nonlinear Equation System for nonlinear approximation.");
             }
-            // 2. choose the proper solver
+            // choose the proper solver
             ILSystemSolver solver = GetSolver();
-            // 4. Build initial guess. Default = ones matrix
+            // Build initial guess. Default = ones matrix
             ILArray<double> coefficients;
             // A missing guess or one whose length differs from basis.Order is not an error: the
             // solver then starts from all ones, e.g. Order 2 gives [1; 1].
@@ -75,7 +75,7 @@ namespace ILAnalytics.Approximation
                 // is what the solver receives.
                 coefficients = c0;
             }
-            // 5. solve!
+            // solve!
             ILArray<double> result = solver.Solve(
                 system, coefficients);
 
@@ -131,7 +131,7 @@ namespace ILAnalytics.Approximation
         protected virtual bool ConstructScalarSystem(ILNonlinearBasis basis,
            ILArray<double> vData, ILArray<double> fData, out ILEquationSystem system)
         {
-            // 0. generate coeffcient variables, as given in basis
+            // generate coefficient variables, as given in basis
             string[] cv = basis.Coefficients;
             string[] pv = basis.Parameters;
             List<Variable> vars = new List<Variable>();
@@ -141,7 +141,7 @@ namespace ILAnalytics.Approximation
                 Variable p = basis.Parameter(pv[i]);
                 vars.Add(p);
             }
-            // 1. generate data variables: for each dimension use a single variable as they depend on each other
+            // generate data variables: for each dimension use a single variable as they depend on each other
             arrayLen = basis.Dimension;
             for (int i = 0; i < arrayLen; i++)
             {

@@ -16,7 +16,7 @@ namespace ILAnalytics.Approximation
         }
     }
     /// <summary>
-    /// Nonlinear approximation using Leverberg-Marquardt algorithm for non-linear least squares solving.
+    /// Nonlinear approximation using Levenberg-Marquardt algorithm for non-linear least squares solving.
     /// </summary>
     public class ILNonlinearLevenberg : ILNonlinearApproximator
     {

@@ -106,7 +106,7 @@ namespace ILAnalytics.Optimisation
                 // Any value other than Maximum, including one outside the enum, is minimised with
                 // the functions left unchanged.
                 default:
-                    //a) minimalization
+                    //minimalization
                     f = tf;
 
                     d1 = td1;

@@ -217,7 +217,7 @@ namespace ILAnalytics.Solution {
 
     #region Public methods
 
-    #region IODone
+    #region Evaluation
 
     /// <summary>
     /// This method returns the value of the problem's equations.
@@ -273,7 +273,7 @@ namespace ILAnalytics.Solution {
       return res;
     }
 
-    #endregion IODone
+    #endregion Evaluation
 
     #region Accessors
 

@@ -20,7 +20,7 @@ namespace ILAnalytics.Solution {
     protected int maxIteration;
     protected bool history;
     protected ILArray<double> iterations;
-    #endregion Files
+    #endregion Fields
 
     #region Abstract methods
     protected abstract ILSolve GetILSolver();
